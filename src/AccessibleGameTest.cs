@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class AccessibleGameTest : MonoBehaviour {
+
+    public void OnClick()
+    {
+        Debug.Log(UAP_AccessibilityManager.IsEnabled());
+    }
+}

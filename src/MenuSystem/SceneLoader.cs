@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+using AudioManager;
+using UnityEngine.EventSystems;
+using Facebook.Unity;
+using Firebase.Analytics;
+
+
+namespace MenuSystem
+{
+    /// <summary>
+    /// Loads a named scene through MenuManager.
+    /// </summary>
+    public class SceneLoader : MonoBehaviour
+    {
+        [SerializeField]
+        private string sceneToLoad;
+
+        public void OnClick()
+        {
+            MenuManager.LoadScene(sceneToLoad);
+        }
+    }
+}
