@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using static MenuSystem;
+using MenuSystem;
 using Player;
 using UnityEngine.Events;
 using static UnityEngine.UI.CanvasScaler;
@@ -102,7 +102,9 @@ public class ParentalGateEvent : UnityEvent<bool, ParentalEventType>{}
 
 public class ChangePanelEvent : UnityEvent<Sprite, Sprite>{}
 
-public class PopUpEvent : UnityEvent<string, Sprite, PopUpType, string[]>{}
+public class PopUpEvent : UnityEvent<string, Sprite, PopUpType, string[]>{
+    public new void Invoke(string message, Sprite image, PopUpType popUpType, params string[] buttons){ base.Invoke(message, image, popUpType, buttons); }
+}
 
 public class IntEvent : UnityEvent<int>{}
 

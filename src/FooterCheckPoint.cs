@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using static MenuSystem;
+using MenuSystem;
 using static Overlay;
 
 public class FooterCheckPoint : MonoBehaviour
@@ -19,6 +19,6 @@ public class FooterCheckPoint : MonoBehaviour
             Settings.playMatrix = true;
         }
 
-        GlobalMenu.LoadMenu(menuId, true);
+        MenuManager.LoadMenu(menuId, true);
     }
 }

@@ -78,7 +78,7 @@ public class ParentalGateManager : MonoBehaviour
             // it is on screen.
             if (instance.parentalGate.gameObject.activeSelf)
                 return;
-            Overlay.GlobalMenu.LoadMenu(instance.parentalGate.id, true);
+            MenuManager.LoadMenu(instance.parentalGate.id, true);
             // A new question is made each time the gate opens.
             instance.InitializeQuestion();
 

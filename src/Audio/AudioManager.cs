@@ -152,7 +152,7 @@ namespace Audio
         /// <summary>
         /// Pause and Resume cancel each other's pending routine, so the last call wins.
         /// </summary>
-        public void Pause(float fadeTime) {
+        public void Pause(float fadeTime = 0) {
             if (pauseRoutine != null)
                 StopCoroutine(pauseRoutine);
             if (resumeRoutine != null)
@@ -160,7 +160,7 @@ namespace Audio
 
             pauseRoutine = StartCoroutine(DelayPause(fadeTime));
         }
-        public void Resume(float resumeTime) {
+        public void Resume(float resumeTime = 0) {
             if (pauseRoutine != null)
                 StopCoroutine(pauseRoutine);
             if (resumeRoutine != null)

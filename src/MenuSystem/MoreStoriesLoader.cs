@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using AudioManager;
 using UnityEngine.EventSystems;
 using Facebook.Unity;
 using Firebase.Analytics;

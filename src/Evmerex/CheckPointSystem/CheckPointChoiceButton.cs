@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Player;
 using MenuSystem;
 using Audio;
-using Overlay;
+using static Overlay;
 using UnityEngine.SceneManagement;
 
 namespace Evmerex.CheckPointSystem

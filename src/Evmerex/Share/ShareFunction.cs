@@ -1,4 +1,3 @@
-using Evmerex.Audio;
 using UnityEngine;
 using VoxelBusters.NativePlugins;
 using IAP;
