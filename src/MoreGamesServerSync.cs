@@ -8,6 +8,10 @@ using MenuSystem;
 [System.Serializable]
 public class MoreGames : SaveFileBase
 {
+    public int faceBook;
+    public int twitter;
+    // Null while nothing has been cached.
+    public MoreGameData[] data;
 }
 
 /// <summary>

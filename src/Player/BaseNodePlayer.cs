@@ -190,6 +190,60 @@ namespace Player{
         }
     }
 
-    public class MultiAudioNodePlayer : BaseNodePlayer{
+    /// <summary>
+    /// Plays a chapter without a single voice track: each node's own voiceClip plays on voice from
+    /// the node's appear time, on the same chapter timeline. Drawing, paths, choices, seeking and
+    /// pausing follow SingleAudioNodePlayer.
+    /// </summary>
+    public class MultiAudioNodePlayer : SingleAudioNodePlayer{
+        // The node whose clip is on voice now.
+        int voicedNodeId = -1;
+
+        public override void StartReading(){
+            voicedNodeId = -1;
+            base.StartReading();
+        }
+
+        protected override void OnUpdate(){
+            // The node waiting to be drawn is voiced in the frame its row is drawn.
+            int pending = NodeId;
+            base.OnUpdate();
+            if(Settings.isPaused || !isPlaying || pending == voicedNodeId)
+                return;
+            Node node = PlayerManager.GetNode(pending);
+            // Choices are voiced one by one by the base class.
+            if(node.nodeType != NodeType.Choice && PlayTime > node.appearTime){
+                voicedNodeId = pending;
+                voice.PlayImmediately(node.voiceClip);
+            }
+        }
+
+        /// <summary>
+        /// Seeks the reached node's clip to PlayTime; past its end the voice stays silent.
+        /// </summary>
+        public override void PlayAudio(){
+            if(PlayerManager.GetNode(NodeId).nodeType == NodeType.Choice){
+                base.PlayAudio();
+                return;
+            }
+            if(Chapter.sfx != null){
+                if(sfx.CurClip() == null || sfx.CurClip().name != Chapter.sfx.name){
+                    sfx.Stop();
+                    sfx.PlayAudio(Chapter.sfx);
+                }
+                sfx.GoTo(PlayTime);
+            }
+            Node node = PlayerManager.GetNode(PlayerManager.instance.readingProgress.nodeId);
+            voicedNodeId = node.id;
+            if(node.voiceClip == null){
+                voice.Stop();
+                return;
+            }
+            if(voice.CurClip() == null || voice.CurClip().name != node.voiceClip.name){
+                voice.Stop();
+                voice.PlayAudio(node.voiceClip);
+            }
+            voice.GoTo(PlayTime - node.appearTime);
+        }
     }
 }

@@ -167,6 +167,9 @@ namespace Player
                 // Play with single audio track.
                 nodePlayer = singleAudioPlayer;
             }
+            // Only the chapter's own player listens to the playback events.
+            singleAudioPlayer.enabled = nodePlayer == singleAudioPlayer;
+            multiAudioPlayer.enabled = nodePlayer == multiAudioPlayer;
             readingProgress.chapterId = chapter.id;
             nodePlayer.Chapter = chapter;
             nodePlayer.StartReading();

@@ -1,0 +1,13 @@
+namespace Data
+{
+    public enum NodeType
+    {
+        Normal,
+        Dialogue,
+        Choice,
+        EndOfChapter,
+        EndOfBook,
+        Image,
+        Illustration
+    }
+}

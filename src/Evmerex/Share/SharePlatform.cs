@@ -1,0 +1,9 @@
+namespace Evmerex.Share
+{
+    public enum SharePlatform
+    {
+        All,
+        Facebook,
+        Twitter
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Who raised a pause event.
+/// </summary>
+public enum PauseCaller
+{
+    PauseButton,
+    SettingsButton,
+    ArrowButton
+}

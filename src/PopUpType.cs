@@ -1,0 +1,9 @@
+/// <summary>
+/// Layout of a pop-up: a long message, a short one, or a question with several buttons.
+/// </summary>
+public enum PopUpType
+{
+    LongText,
+    ShortText,
+    MultiChoice
+}

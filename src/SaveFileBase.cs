@@ -1,0 +1,7 @@
+/// <summary>
+/// Base of every file written through SaveLoadManager.
+/// </summary>
+[System.Serializable]
+public class SaveFileBase
+{
+}

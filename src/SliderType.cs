@@ -1,0 +1,9 @@
+/// <summary>
+/// Which settings slider changed.
+/// </summary>
+public enum SliderType
+{
+    SFX,
+    MUSIC,
+    FONT
+}

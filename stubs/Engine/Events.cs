@@ -1,0 +1,143 @@
+// Stand-in for the game engine's events (not the real engine library): UnityEvent with runtime
+// listeners only.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
+
+    /// <summary>
+    /// Listener list shared by the events. Invoke calls a snapshot, so listeners may add or
+    /// remove listeners while being invoked.
+    /// </summary>
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        readonly List<Delegate> m_Listeners = new List<Delegate>();
+
+        internal void Add(Delegate listener)
+        {
+            if (listener != null) m_Listeners.Add(listener);
+        }
+
+        internal void Remove(Delegate listener)
+        {
+            m_Listeners.RemoveAll(d => d.Equals(listener));
+        }
+
+        internal Delegate[] Snapshot()
+        {
+            return m_Listeners.ToArray();
+        }
+
+        public void RemoveAllListeners()
+        {
+            m_Listeners.Clear();
+        }
+
+        public int GetPersistentEventCount()
+        {
+            return 0;
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call)
+        {
+            Add(call);
+        }
+
+        public void RemoveListener(UnityAction call)
+        {
+            Remove(call);
+        }
+
+        public void Invoke()
+        {
+            foreach (Delegate d in Snapshot()) ((UnityAction)d)();
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call)
+        {
+            Add(call);
+        }
+
+        public void RemoveListener(UnityAction<T0> call)
+        {
+            Remove(call);
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (Delegate d in Snapshot()) ((UnityAction<T0>)d)(arg0);
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call)
+        {
+            Add(call);
+        }
+
+        public void RemoveListener(UnityAction<T0, T1> call)
+        {
+            Remove(call);
+        }
+
+        public void Invoke(T0 arg0, T1 arg1)
+        {
+            foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1>)d)(arg0, arg1);
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1, T2> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1, T2> call)
+        {
+            Add(call);
+        }
+
+        public void RemoveListener(UnityAction<T0, T1, T2> call)
+        {
+            Remove(call);
+        }
+
+        public void Invoke(T0 arg0, T1 arg1, T2 arg2)
+        {
+            foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2);
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1, T2, T3> call)
+        {
+            Add(call);
+        }
+
+        public void RemoveListener(UnityAction<T0, T1, T2, T3> call)
+        {
+            Remove(call);
+        }
+
+        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3)
+        {
+            foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1, T2, T3>)d)(arg0, arg1, arg2, arg3);
+        }
+    }
+}
