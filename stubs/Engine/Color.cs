@@ -111,32 +111,5 @@ namespace UnityEngine
             Color32 c = color;
             return c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2") + c.a.ToString("X2");
         }
-
-        public static string ToHtmlStringRGB(Color color)
-        {
-            Color32 c = color;
-            return c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2");
-        }
-
-        public static bool TryParseHtmlString(string htmlString, out Color color)
-        {
-            color = Color.white;
-            if (string.IsNullOrEmpty(htmlString)) return false;
-            string s = htmlString.StartsWith("#") ? htmlString.Substring(1) : htmlString;
-            if (s.Length != 6 && s.Length != 8) return false;
-            try
-            {
-                byte r = Convert.ToByte(s.Substring(0, 2), 16);
-                byte g = Convert.ToByte(s.Substring(2, 2), 16);
-                byte b = Convert.ToByte(s.Substring(4, 2), 16);
-                byte a = s.Length == 8 ? Convert.ToByte(s.Substring(6, 2), 16) : (byte)255;
-                color = new Color32(r, g, b, a);
-                return true;
-            }
-            catch (FormatException)
-            {
-                return false;
-            }
-        }
     }
 }

@@ -103,10 +103,6 @@ namespace UnityEngine
 
         public static int touchCount { get { return s_Touches.Length; } }
 
-        public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
-
-        public static bool touchSupported { get { return true; } }
-
         public static Touch GetTouch(int index)
         {
             return s_Touches[index];
@@ -131,12 +127,6 @@ namespace UnityEngine
         {
             s_MousePosition = position;
             s_MouseButtons[0] = button0Down;
-        }
-
-        /// <summary>Host: whether a mouse button (0 left, 1 right, 2 middle) is held.</summary>
-        public static void SetMouseButton(int button, bool down)
-        {
-            s_MouseButtons[button] = down;
         }
 
         /// <summary>Host: the touches now on the screen (none clears them).</summary>
@@ -222,11 +212,6 @@ namespace UnityEngine
             Console.Error.WriteLine(message);
         }
 
-        public static void LogFormat(string format, params object[] args)
-        {
-            Console.Error.WriteLine(string.Format(format, args));
-        }
-
         public static void LogWarning(object message)
         {
             Console.Error.WriteLine("Warning: " + message);
@@ -291,23 +276,11 @@ namespace UnityEngine
 
         public static string identifier { get { return s_Identifier; } }
 
-        public static bool isEditor { get { return false; } }
-
-        public static bool isMobilePlatform
-        {
-            get { return s_Platform == RuntimePlatform.IPhonePlayer || s_Platform == RuntimePlatform.Android; }
-        }
-
         /// <summary>Prints "OpenURL: url" to stdout and records it in EngineHost.OpenedUrls.</summary>
         public static void OpenURL(string url)
         {
             Console.Out.WriteLine("OpenURL: " + url);
             EngineHost.OpenedUrls.Add(url);
-        }
-
-        public static void Quit()
-        {
-            Debug.Log("Application.Quit");
         }
     }
 

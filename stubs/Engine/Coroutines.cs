@@ -61,36 +61,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !m_Predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return m_Predicate(); }
-        }
-    }
-
     /// <summary>
     /// An operation that ends in a later frame. completed is raised on the main thread when it ends;
     /// a handler added after that is called at once.
@@ -103,11 +73,6 @@ namespace UnityEngine
         public bool isDone
         {
             get { return m_IsDone; }
-        }
-
-        public float progress
-        {
-            get { return m_IsDone ? 1f : 0f; }
         }
 
         public event Action<AsyncOperation> completed

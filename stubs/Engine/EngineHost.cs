@@ -11,11 +11,16 @@ namespace UnityEngine
     public static class EngineHost
     {
         static readonly Stopwatch s_Clock = Stopwatch.StartNew();
+        static double s_WallOffset;
+        static bool s_InStep;
 
         /// <summary>Seconds of game time per frame (Time.deltaTime). Default 1/30.</summary>
         public static float FrameTime = 1f / 30f;
 
-        /// <summary>When true each frame waits so that Time.time does not run ahead of the wall clock.</summary>
+        /// <summary>
+        /// When true each frame waits so that Time.time does not run ahead of the wall clock (counted
+        /// from the first frame after Reset or after RealTime was off). Default true.
+        /// </summary>
         public static bool RealTime = true;
 
         /// <summary>Every URL passed to Application.OpenURL, in order.</summary>
@@ -32,8 +37,10 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A fresh engine: every object dropped without messages, no scenes registered, time and frame
-        /// count 0, screen 1080x1920, platform LinuxPlayer, input cleared, Random seeded with 0, no URLs or exceptions recorded.
+        /// A fresh engine: live scripts get OnDisable (so they leave static events), then every object
+        /// is dropped; no scenes registered, time and frame count 0, screen 1080x1920, platform
+        /// LinuxPlayer, input cleared, Random seeded with 0, no URLs or exceptions recorded.
+        /// Application.persistentDataPath stays as set.
         /// </summary>
         public static void Reset()
         {
@@ -48,7 +55,7 @@ namespace UnityEngine
             OpenedUrls.Clear();
             Exceptions.Clear();
             EventSystem.current = null;
-            s_Clock.Restart();
+            s_InStep = false;
         }
 
         /// <summary>
@@ -60,12 +67,22 @@ namespace UnityEngine
         {
             if (RealTime)
             {
-                double target = Time.s_Time + FrameTime;
-                double elapsed = s_Clock.Elapsed.TotalSeconds;
-                if (elapsed < target)
+                double wall = s_Clock.Elapsed.TotalSeconds + s_WallOffset;
+                if (!s_InStep)
                 {
-                    System.Threading.Thread.Sleep(TimeSpan.FromSeconds(target - elapsed));
+                    s_WallOffset += Time.s_Time - wall;
+                    wall = Time.s_Time;
+                    s_InStep = true;
                 }
+                double target = Time.s_Time + FrameTime;
+                if (wall < target)
+                {
+                    System.Threading.Thread.Sleep(TimeSpan.FromSeconds(target - wall));
+                }
+            }
+            else
+            {
+                s_InStep = false;
             }
             EngineRuntime.RunFrame(FrameTime);
         }

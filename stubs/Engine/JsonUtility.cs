@@ -150,7 +150,7 @@ namespace UnityEngine
                 JsonArray array = new JsonArray();
                 if (value != null && depth < MaxDepth)
                 {
-                    foreach (object item in (IEnumerable)value) array.Add(WriteValue(item, e, depth + 1));
+                    foreach (object item in (IEnumerable)value) array.Add(WriteValue(item, e, depth));
                 }
                 return array;
             }
@@ -240,7 +240,7 @@ namespace UnityEngine
                 IList list = type.IsArray ? (IList)Array.CreateInstance(e, array.Count) : (IList)Activator.CreateInstance(type);
                 for (int i = 0; i < array.Count; i++)
                 {
-                    object item = ReadValue(array[i], e, e.IsValueType ? Activator.CreateInstance(e) : null, depth + 1);
+                    object item = ReadValue(array[i], e, e.IsValueType ? Activator.CreateInstance(e) : null, depth);
                     if (type.IsArray) list[i] = item;
                     else list.Add(item);
                 }

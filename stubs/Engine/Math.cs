@@ -215,23 +215,6 @@ namespace UnityEngine
     }
 
     [Serializable]
-    public struct Vector4
-    {
-        public float x;
-        public float y;
-        public float z;
-        public float w;
-
-        public Vector4(float x, float y, float z, float w)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-            this.w = w;
-        }
-    }
-
-    [Serializable]
     public struct Quaternion : IEquatable<Quaternion>
     {
         public float x;
@@ -273,43 +256,6 @@ namespace UnityEngine
             float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
             if (n == 0f) return identity;
             return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
-        }
-
-        /// <summary>Euler angles in degrees (0..360), in the order Euler takes them.</summary>
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                // Matrix elements of the rotation (row, column).
-                float m12 = 2f * (y * z - w * x);
-                float m02 = 2f * (x * z + w * y);
-                float m22 = 1f - 2f * (x * x + y * y);
-                float m10 = 2f * (x * y + w * z);
-                float m11 = 1f - 2f * (x * x + z * z);
-                float ex = (float)Math.Asin(Mathf.Clamp(-m12, -1f, 1f));
-                float ey;
-                float ez;
-                if (Math.Abs(m12) < 0.9999f)
-                {
-                    ey = (float)Math.Atan2(m02, m22);
-                    ez = (float)Math.Atan2(m10, m11);
-                }
-                else
-                {
-                    float m00 = 1f - 2f * (y * y + z * z);
-                    float m20 = 2f * (x * z - w * y);
-                    ey = (float)Math.Atan2(-m20, m00);
-                    ez = 0f;
-                }
-                return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
-            }
-        }
-
-        static float Wrap(float a)
-        {
-            a %= 360f;
-            if (a < 0f) a += 360f;
-            return a;
         }
 
         public static Quaternion operator *(Quaternion a, Quaternion b)

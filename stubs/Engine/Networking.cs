@@ -63,14 +63,10 @@ namespace UnityEngine.Networking
 
         public string error { get; private set; }
 
-        public long responseCode { get; private set; }
-
         public bool isDone
         {
             get { return m_Operation != null && m_Operation.isDone; }
         }
-
-        public int timeout { get; set; }
 
         public DownloadHandler downloadHandler { get; set; }
 
@@ -82,15 +78,7 @@ namespace UnityEngine.Networking
             m_Operation.webRequest = this;
             try
             {
-                if (timeout > 0)
-                {
-                    System.Threading.CancellationTokenSource cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(timeout));
-                    m_Task = s_Client.GetAsync(m_Url, cts.Token);
-                }
-                else
-                {
-                    m_Task = s_Client.GetAsync(m_Url);
-                }
+                m_Task = s_Client.GetAsync(m_Url);
             }
             catch (Exception e)
             {
@@ -118,11 +106,10 @@ namespace UnityEngine.Networking
             {
                 Exception e = m_Task.Exception != null ? m_Task.Exception.GetBaseException() : null;
                 result = Result.ConnectionError;
-                error = e != null ? e.Message : "Request timeout";
+                error = e != null ? e.Message : "Request canceled";
                 return;
             }
             HttpResponseMessage response = m_Task.Result;
-            responseCode = (long)response.StatusCode;
             string body = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
             if (downloadHandler != null) downloadHandler.m_Text = body;
             if (response.IsSuccessStatusCode)
@@ -132,7 +119,7 @@ namespace UnityEngine.Networking
             else
             {
                 result = Result.ProtocolError;
-                error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
+                error = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
             }
         }
 

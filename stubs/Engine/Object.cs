@@ -159,14 +159,6 @@ namespace UnityEngine
                 return o;
             return null;
         }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            List<T> list = new List<T>();
-            foreach (Object o in EngineRuntime.FindLiveObjects(typeof(T), false))
-                list.Add((T)o);
-            return list.ToArray();
-        }
     }
 
     /// <summary>Position and rotation given to Instantiate.</summary>
@@ -366,18 +358,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            List<T> list = new List<T>();
-            Transform t = m_Transform;
-            while ((object)t != null)
-            {
-                list.AddRange(t.gameObject.GetComponents<T>());
-                t = t.m_Parent;
-            }
-            return list.ToArray();
-        }
     }
 
     /// <summary>Base of everything attached to a game object.</summary>
@@ -434,11 +414,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>()
         {
             return m_GameObject.GetComponentInParent<T>();
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            return m_GameObject.GetComponentsInParent<T>();
         }
     }
 
@@ -517,11 +492,6 @@ namespace UnityEngine
         public void StopAllCoroutines()
         {
             EngineRuntime.StopCoroutines(this, null);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 

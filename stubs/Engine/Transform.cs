@@ -24,16 +24,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while ((object)t.m_Parent != null) t = t.m_Parent;
-                return t;
-            }
-        }
-
         public int childCount
         {
             get { return m_Children.Count; }
@@ -42,31 +32,6 @@ namespace UnityEngine
         public Transform GetChild(int index)
         {
             return m_Children[index];
-        }
-
-        public int GetSiblingIndex()
-        {
-            return (object)m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            if ((object)m_Parent == null) return;
-            List<Transform> list = m_Parent.m_Children;
-            list.Remove(this);
-            if (index < 0) index = 0;
-            if (index > list.Count) index = list.Count;
-            list.Insert(index, this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            if ((object)m_Parent != null) SetSiblingIndex(m_Parent.m_Children.Count);
         }
 
         public IEnumerator GetEnumerator()
@@ -129,12 +94,6 @@ namespace UnityEngine
             set { m_LocalScale = value; }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return m_LocalRotation.eulerAngles; }
-            set { m_LocalRotation = Quaternion.Euler(value); }
-        }
-
         /// <summary>Scale in the world, the product of the scales up the hierarchy (rotation ignored).</summary>
         public Vector3 lossyScale
         {
@@ -157,12 +116,6 @@ namespace UnityEngine
                 if ((object)m_Parent == null) m_LocalRotation = value;
                 else m_LocalRotation = Quaternion.Inverse(m_Parent.rotation) * value;
             }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
         /// <summary>World position: the parent's position plus its rotated, scaled local position.</summary>
@@ -201,15 +154,6 @@ namespace UnityEngine
                 if (c.name == n) return c;
             }
             return null;
-        }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; (object)t != null; t = t.m_Parent)
-            {
-                if ((object)t == (object)p) return true;
-            }
-            return false;
         }
     }
 
@@ -259,12 +203,6 @@ namespace UnityEngine
             set { m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z); }
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get { return m_LocalPosition; }
-            set { m_LocalPosition = value; }
-        }
-
         /// <summary>Lower-left corner relative to the anchors; setting it moves that edge only.</summary>
         public Vector2 offsetMin
         {
@@ -304,16 +242,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-        {
-            Vector2 s = m_SizeDelta;
-            RectTransform p = m_Parent as RectTransform;
-            Vector2 parentSize = (object)p != null ? p.rect.size : Vector2.zero;
-            int i = (int)axis;
-            s[i] = size - parentSize[i] * (m_AnchorMax[i] - m_AnchorMin[i]);
-            m_SizeDelta = s;
-        }
-
         /// <summary>
         /// Fills the four world corners: bottom-left, top-left, top-right, bottom-right.
         /// </summary>
@@ -331,15 +259,6 @@ namespace UnityEngine
             fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0));
         }
 
-        public void GetLocalCorners(Vector3[] fourCornersArray)
-        {
-            Rect r = rect;
-            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0);
-            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0);
-            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0);
-            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0);
-        }
-
         /// <summary>Takes over another rect's local placement and layout (used by Instantiate).</summary>
         internal void CopyLayoutFrom(RectTransform other)
         {
@@ -350,12 +269,6 @@ namespace UnityEngine
             m_AnchorMax = other.m_AnchorMax;
             m_SizeDelta = other.m_SizeDelta;
             m_Pivot = other.m_Pivot;
-        }
-
-        public enum Axis
-        {
-            Horizontal = 0,
-            Vertical = 1
         }
     }
 }

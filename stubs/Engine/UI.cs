@@ -18,8 +18,6 @@ namespace UnityEngine.UI
             set { m_Color = value; }
         }
 
-        public bool raycastTarget = true;
-
         public RectTransform rectTransform
         {
             get { return (RectTransform)transform; }
@@ -91,7 +89,7 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>A value between minValue and maxValue (0..1 by default), set by code.</summary>
+    /// <summary>A value from 0 to 1, set by code; a change raises onValueChanged.</summary>
     public class Slider : Selectable
     {
         [Serializable]
@@ -100,8 +98,6 @@ namespace UnityEngine.UI
         }
 
         float m_Value;
-        float m_MinValue;
-        float m_MaxValue = 1f;
         SliderEvent m_OnValueChanged = new SliderEvent();
 
         public SliderEvent onValueChanged
@@ -110,42 +106,17 @@ namespace UnityEngine.UI
             set { m_OnValueChanged = value; }
         }
 
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set { m_MinValue = value; Set(m_Value, true); }
-        }
-
-        public float maxValue
-        {
-            get { return m_MaxValue; }
-            set { m_MaxValue = value; Set(m_Value, true); }
-        }
-
-        /// <summary>The value, kept within minValue..maxValue; a change raises onValueChanged.</summary>
+        /// <summary>The value, kept within 0..1.</summary>
         public virtual float value
         {
             get { return m_Value; }
-            set { Set(value, true); }
-        }
-
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, m_Value); }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-        }
-
-        public void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
-        }
-
-        void Set(float input, bool notify)
-        {
-            float v = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
-            if (v == m_Value) return;
-            m_Value = v;
-            if (notify) m_OnValueChanged.Invoke(v);
+            set
+            {
+                float v = Mathf.Clamp01(value);
+                if (v == m_Value) return;
+                m_Value = v;
+                m_OnValueChanged.Invoke(v);
+            }
         }
     }
 
@@ -222,8 +193,6 @@ namespace UnityEngine.UI
             ScaleWithScreenSize,
             ConstantPhysicalSize
         }
-
-        public ScaleMode uiScaleMode = ScaleMode.ConstantPixelSize;
     }
 
     public abstract class LayoutGroup : UIBehaviour

@@ -60,12 +60,6 @@ namespace TMPro
             }
         }
 
-        /// <summary>Width of the longest line without wrapping.</summary>
-        public float preferredWidth
-        {
-            get { return Measure(m_Text, float.PositiveInfinity).x; }
-        }
-
         /// <summary>Width and height of the text without wrapping.</summary>
         public Vector2 GetPreferredValues()
         {
