@@ -97,6 +97,8 @@ namespace Audio
         public void GoTo(float time) {
             // Seeking restores normal pitch after a Matrix slow-down. It needs a clip, and seeking
             // past the end stops playback and notifies listeners.
+            if (matrixRoutine != null)
+                StopCoroutine(matrixRoutine);
             audioSource.pitch = 1;
             if (time < audioSource.clip.length)
             {

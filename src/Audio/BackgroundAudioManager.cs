@@ -174,6 +174,7 @@ namespace Audio
             else
             {
                 sources[sourceIndex].clip = audioDic[audioDataId].clip;
+                sources[sourceIndex].Play();
                 if (fadeOutRoutine != null) StopCoroutine(fadeOutRoutine);
                 if (fadeInRoutine != null) StopCoroutine(fadeInRoutine);
                 fadeInRoutine = StartCoroutine(FadeIn());

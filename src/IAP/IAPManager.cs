@@ -110,9 +110,9 @@ namespace IAP
         {
             if (IsInitialized())
             {
+                purchaseOption = InitiatedPurchaseOption.Restore;
                 if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.OSXPlayer)
                 {
-                    purchaseOption = InitiatedPurchaseOption.Restore;
                     var appleExtensions = m_StoreExtensionProvider.GetExtension<IAppleExtensions>();
                     appleExtensions.RestoreTransactions((result)=>{OnRestoreResult(result);});
                 }

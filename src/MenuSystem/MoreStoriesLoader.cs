@@ -90,6 +90,8 @@ namespace MenuSystem {
             element.description.text = description;
             MoreStoriesNavigator.CurIndex = index;
             element.button.IsReleased = isReleased;
+            element.button.url = buyLinkAndroid;
+            element.button.bookName = title;
         }
 
     }

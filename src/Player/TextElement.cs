@@ -136,7 +136,7 @@ namespace Player
             }
 
             string replaced = StringReplacer.ReplaceNthWord(Node.content, wordIndex, replace);
-            if (Node.showCharactername && (Node.nodeType == NodeType.Normal || Node.nodeType == NodeType.EndOfBook))
+            if (Node.showCharactername && (Node.nodeType == NodeType.Dialogue || Node.nodeType == NodeType.EndOfChapter))
             {
                 // This prefix must match the one NodeElement.GetContent builds, otherwise the text
                 // will jump when highlighting starts and stops.

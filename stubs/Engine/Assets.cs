@@ -202,14 +202,11 @@ namespace UnityEngine
 
         /// <summary>
         /// Starts playing from the current time (a set time is kept; a playing source restarts at 0).
+        /// Without a clip nothing plays; a disabled source logs a warning.
         /// </summary>
         public void Play()
         {
-            if (m_Clip == null)
-            {
-                Debug.LogWarning("Can not play a disabled audio source or one without a clip");
-                return;
-            }
+            if (m_Clip == null) return;
             if (!isActiveAndEnabled)
             {
                 Debug.LogWarning("Can not play a disabled audio source");

@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         static readonly Stopwatch s_Clock = Stopwatch.StartNew();
         static double s_WallOffset;
-        static bool s_InStep;
+        static bool s_Synced;
 
         /// <summary>Seconds of game time per frame (Time.deltaTime). Default 1/30.</summary>
         public static float FrameTime = 1f / 30f;
@@ -55,7 +55,7 @@ namespace UnityEngine
             OpenedUrls.Clear();
             Exceptions.Clear();
             EventSystem.current = null;
-            s_InStep = false;
+            s_Synced = false;
         }
 
         /// <summary>
@@ -68,11 +68,11 @@ namespace UnityEngine
             if (RealTime)
             {
                 double wall = s_Clock.Elapsed.TotalSeconds + s_WallOffset;
-                if (!s_InStep)
+                if (!s_Synced)
                 {
                     s_WallOffset += Time.s_Time - wall;
                     wall = Time.s_Time;
-                    s_InStep = true;
+                    s_Synced = true;
                 }
                 double target = Time.s_Time + FrameTime;
                 if (wall < target)
@@ -82,7 +82,7 @@ namespace UnityEngine
             }
             else
             {
-                s_InStep = false;
+                s_Synced = false;
             }
             EngineRuntime.RunFrame(FrameTime);
         }

@@ -40,7 +40,7 @@ namespace UnityEngine
 
         /// <summary>
         /// A new T with the JSON's values; fields missing from the JSON keep their initial values.
-        /// A ScriptableObject type is made through ScriptableObject.CreateInstance.
+        /// A ScriptableObject is made as an asset is loaded: fields first, then Awake and OnEnable.
         /// </summary>
         public static T FromJson<T>(string json)
         {
@@ -54,10 +54,15 @@ namespace UnityEngine
             {
                 throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
             }
-            object target = typeof(ScriptableObject).IsAssignableFrom(type)
-                ? ScriptableObject.CreateInstance(type)
-                : Activator.CreateInstance(type, true);
+            object target = Activator.CreateInstance(type, true);
             FromJsonOverwrite(json, target);
+            if (target is ScriptableObject so)
+            {
+                // As the engine loads an asset: its fields are set before Awake and OnEnable.
+                EngineRuntime.RegisterScriptableObject(so);
+                EngineRuntime.SendMessage(so, "Awake");
+                EngineRuntime.SendMessage(so, "OnEnable");
+            }
             return target;
         }
 

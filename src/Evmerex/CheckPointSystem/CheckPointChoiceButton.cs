@@ -104,7 +104,7 @@ namespace Evmerex.CheckPointSystem
             // otherwise the book's scene loads.
             if (SceneManager.GetActiveScene().name == saveData.saveSlot.bookName)
             {
-                PlayerManager.instance.LoadGame(saveData.saveSlot);
+                PlayerManager.instance.LoadGame(SaveLoadManager.LoadGame<ReadingSaveData>("Save").saveSlot);
                 MenuManager.Back();
             }
             else
