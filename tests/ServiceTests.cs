@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Security.Cryptography;
-using System.Text.Json.Nodes;
 using Audio;
 using CoreUtils.Utilities;
 using Evmerex.CheckPointSystem;
@@ -34,32 +33,7 @@ public class ServiceTests : EngineTest
 
     public ServiceTests()
     {
-        NewProcessStatics();
         EventManager.popUpEvent.AddListener((message, icon, type, buttons) => popUps.Add(message));
-    }
-
-    /// <summary>
-    /// The game's and the outside stand-ins' statics as a new process has them (TypeInitializer.Invoke
-    /// does not run an initializer twice; a call from IL does).
-    /// </summary>
-    static void NewProcessStatics()
-    {
-        string[] outside = { "Facebook.Unity", "VoxelBusters.NativePlugins", "UnityEngine.Purchasing" };
-        List<Type> types = typeof(EventManager).Assembly.GetTypes().Concat(typeof(FB).Assembly.GetTypes().Where(t =>
-            t == typeof(UAP_AccessibilityManager) || t.Namespace != null && outside.Any(n => t.Namespace.StartsWith(n))))
-            .Where(t => !t.ContainsGenericParameters).ToList();
-        foreach (FieldInfo f in types.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)))
-        {
-            if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-        }
-        foreach (Type t in types.Where(t => t.TypeInitializer != null))
-        {
-            DynamicMethod rerun = new DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
-            ILGenerator il = rerun.GetILGenerator();
-            il.Emit(OpCodes.Call, t.TypeInitializer);
-            il.Emit(OpCodes.Ret);
-            rerun.Invoke(null, null);
-        }
     }
 
     /// <summary>
@@ -385,20 +359,12 @@ public class ServiceTests : EngineTest
     [Fact]
     public void SettingsChanges()
     {
-        JsonNode book = SampleBook();
-        JsonNode chapter = book["acts"][0]["chapters"][0];
-        foreach (JsonNode track in new[] { chapter["music"][0], chapter["ambience"][0] })
-        {
-            track["crossFade"] = true;
-            track["fadeTime"] = 0.2f;
-        }
-        Host host = StartStory(book);
+        Host host = StartStory();
         GameObject jingle = Node("Jingle", null, false);
         AudioSource jingleSource = jingle.AddComponent<AudioSource>();
         C<AudioVolumeEventListener>(jingle, ("volumeType", VolumeType.Music));
         BaseNodePlayer player = host.Scene.single;
         Assert.True(EngineHost.RunUntil(() => host.Rows().Count > 0 && Playing(player.music) != null && Playing(player.ambience) != null, 3));
-        EngineHost.Run(0.3f);
 
         (Settings.voiceVolume, Settings.sfxVolume, Settings.musicVolume) = (0.5f, 0.3f, 0.4f);
         EventManager.onSliderValueChange.Invoke(SliderType.SFX, 0.3f);

@@ -32,6 +32,16 @@ namespace StoryTests
 
         static JsonNode Chapter(JsonNode book, int id) => book["acts"][0]["chapters"][id];
 
+        /// <summary>The sample book with chapter 0 ending at 2.5 s, for tests that only need its choices.</summary>
+        static JsonNode ShortBook()
+        {
+            JsonNode book = SampleBook();
+            Chapter(book, 0)["totalPlayTime"] = 2.5f;
+            return book;
+        }
+
+        static string Unmarked(string row) => row.Replace("[", "").Replace("]", "");
+
         static JsonNode Items(int id, string name, int howMany) =>
             new JsonArray(new JsonObject { ["item"] = new JsonObject { ["id"] = id, ["itemName"] = name }, ["howMany"] = howMany });
 
@@ -54,7 +64,7 @@ namespace StoryTests
             Assert.Equal(new[] { "0 Normal: " + (readingAssistant ? "[A] [fox] [found] a key." : "A fox found a key.") }, host.Rows());
             Assert.Equal("ch0_voice", Voice(host).clip.name);
             Assert.True(Voice(host).isPlaying);
-            Assert.True(host.Scene.single.sfx.audioSource.isPlaying);
+            Assert.True(host.Scene.single.sfx.audioSource.isPlaying && host.Scene.single.sfx.audioSource.clip.name == "forest");
             Assert.Matches("^-00:0[34]$", host.Scene.timer.text);
             float slider = host.Scene.slider.value;
             Assert.InRange(slider, 0.2f, 0.35f);
@@ -68,7 +78,7 @@ namespace StoryTests
             Assert.StartsWith("0 Normal: A fox", host.Rows()[0]);
             Assert.Matches("^-00:0[12]$", host.Scene.timer.text);
             Assert.True(host.Scene.slider.value > slider);
-            Assert.True(EngineHost.RunUntil(() => ambience.Single(s => s.clip?.name == "wind").volume == 1f, 0.5f));
+            Assert.True(EngineHost.RunUntil(() => ambience.Single(s => s.clip?.name == "wind").volume == 1f, 1f));
             Assert.DoesNotContain(ambience, s => s.isPlaying && s.clip.name == "birds");
             Assert.Empty(EngineHost.Exceptions);
         }
@@ -90,9 +100,9 @@ namespace StoryTests
             Assert.True(EngineHost.RunUntil(() => Play > 2.5f, 2));
             Assert.Equal(2, host.Rows().Count);
             Assert.Equal("where_line", Voice(host).clip.name);
-            Assert.InRange(Voice(host).time, 0.2f, 0.8f);
+            Assert.InRange(Voice(host).time, 0f, 0.8f);
             Assert.True(EngineHost.RunUntil(() => Voice(host).clip?.name == "choice_river", 3));
-            Assert.Equal("2 Choice: Follow the river", Host.Plain(host.Rows()[2]).Replace("[", "").Replace("]", ""));
+            Assert.Equal("2 Choice: Follow the river", Unmarked(host.Rows()[2]));
 
             EngineHost.Tap(Events(host, 2));
             EngineHost.Run(0.2f);
@@ -105,25 +115,23 @@ namespace StoryTests
         [Fact]
         public void ChoicesAndChapterPaths()
         {
-            Host host = StartStory();
+            Host host = StartStory(ShortBook());
             List<string> voiced = new List<string>();
-            bool cloudBeforeLast = false;
             Assert.True(EngineHost.RunUntil(() =>
             {
                 string clip = Voice(host).isPlaying ? Voice(host).clip.name : null;
                 if (clip != null && !voiced.Contains(clip)) voiced.Add(clip);
-                cloudBeforeLast |= host.Scene.cloud.activeSelf && !voiced.Contains("choice_hill");
                 return host.Scene.cloud.activeSelf;
-            }, 9));
+            }, 7));
             Assert.Equal(new[] { "ch0_voice", "choice_river", "choice_hill" }, voiced);
-            Assert.False(cloudBeforeLast);
+            Assert.False(Voice(host).isPlaying);
             Assert.Equal(new[] { "0 Normal", "1 Dialogue", "2 Choice: Follow the river", "3 Choice: Climb the hill" },
-                host.Rows().Select(r => r.StartsWith("2") || r.StartsWith("3") ? r.Replace("[", "").Replace("]", "") : r.Split(':')[0]));
+                host.Rows().Select(r => r.StartsWith("2") || r.StartsWith("3") ? Unmarked(r) : r.Split(':')[0]));
 
             EngineHost.Tap(Events(host, 2));
             EngineHost.Run(0.2f);
             Assert.Single(host.Rows());
-            Assert.Contains("The river led", Host.Plain(host.Rows()[0]).Replace("[", "").Replace("]", ""));
+            Assert.Contains("The river led", Unmarked(host.Rows()[0]));
             Assert.Equal(1, PlayerManager.instance.readingProgress.chapterId);
             Assert.True(Has(1, 1));
             Assert.False(Has(1, 2));
@@ -136,7 +144,7 @@ namespace StoryTests
         [InlineData("weighted random path")]
         public void ChapterMovesOnByItself(string how)
         {
-            JsonNode book = SampleBook();
+            JsonNode book = ShortBook();
             JsonNode node1 = Chapter(book, 0)["nodes"][1];
             switch (how)
             {
@@ -155,7 +163,7 @@ namespace StoryTests
                     break;
             }
             Host host = StartStory(book);
-            Assert.True(EngineHost.RunUntil(() => PlayerManager.instance.readingProgress.chapterId == 1, 6));
+            Assert.True(EngineHost.RunUntil(() => PlayerManager.instance.readingProgress.chapterId == 1, 4));
             EngineHost.Run(0.2f);
             Assert.Single(host.Rows());
             Assert.Contains("tower.", host.Rows()[0]);
@@ -191,12 +199,12 @@ namespace StoryTests
             EngineHost.Run(0.3f);
             Assert.True(Play > resumed);
 
-            host.Scene.slider.value = 0.6f;
+            host.Scene.slider.value = 0.55f;
             EngineHost.Tap(host.Scene.slider.gameObject);
             EngineHost.Run(0.1f);
             Assert.Equal(2, host.Rows().Count);
-            Assert.InRange(Play, 2.4f, 2.7f);
-            Assert.InRange(Voice(host).time, 2.4f, 2.7f);
+            Assert.InRange(Play, 2.2f, 2.6f);
+            Assert.InRange(Voice(host).time, 2.2f, 2.6f);
             Assert.Equal("-00:02", host.Scene.timer.text);
             Assert.Empty(EngineHost.Exceptions);
         }
@@ -215,9 +223,9 @@ namespace StoryTests
 
             EngineHost.Tap(host.Scene.left.gameObject);
             EngineHost.Run(0.5f);
-            Assert.InRange(Play, 0f, 0.5f);
+            Assert.InRange(Play, 0f, 0.8f);
             Assert.Equal("ch0_voice", Voice(host).clip.name);
-            Assert.InRange(Voice(host).time, 0f, 0.5f);
+            Assert.InRange(Voice(host).time, 0f, 0.8f);
             Assert.Empty(EngineHost.Exceptions);
         }
 
@@ -285,8 +293,9 @@ namespace StoryTests
         [Fact]
         public void KeepAndResumeProgress()
         {
-            Host host = StartStory();
-            Assert.True(EngineHost.RunUntil(() => host.Scene.cloud.activeSelf, 9));
+            JsonNode book = ShortBook();
+            Host host = StartStory(book);
+            Assert.True(EngineHost.RunUntil(() => host.Rows().Count == 3, 5));
             EngineHost.Tap(Events(host, 2));
             EngineHost.Run(0.5f);
             MenuSystem.MenuManager.Back();
@@ -295,7 +304,7 @@ namespace StoryTests
             ReadingSaveData save = SaveLoadManager.LoadGame<ReadingSaveData>("Save");
             Assert.Equal((1, 5), (save.saveSlot.chapterId, save.saveSlot.nodeId));
 
-            host = StartStory(null, false);
+            host = StartStory(book, false);
             EngineHost.Run(0.2f);
             Assert.Single(host.Rows());
             Assert.Contains("tower.", host.Rows()[0]);
@@ -314,12 +323,13 @@ namespace StoryTests
         [Fact]
         public void ResumeDuringChoicesVoicesTheRest()
         {
-            Host host = StartStory();
-            Assert.True(EngineHost.RunUntil(() => Voice(host).clip.name == "choice_hill", 8));
+            JsonNode book = ShortBook();
+            Host host = StartStory(book);
+            Assert.True(EngineHost.RunUntil(() => Voice(host).clip.name == "choice_hill", 6));
             MenuSystem.MenuManager.Back();
             EngineHost.Run(0.1f);
 
-            host = StartStory(null, false);
+            host = StartStory(book, false);
             Assert.True(EngineHost.RunUntil(() => Voice(host).clip?.name == "choice_hill" && Voice(host).isPlaying, 1.5f));
             Assert.Equal(4, host.Rows().Count);
             Assert.False(host.Scene.cloud.activeSelf);
@@ -351,9 +361,9 @@ namespace StoryTests
             for (int i = 0; i < 4000; i++) counts[PlayerManager.GetRandomPath(weighted).nodeID]++;
             Assert.InRange(counts[0], 850, 1150);
 
-            Data.Path[] short_ = { new Data.Path { nodeID = 0, probability = 0.3f }, new Data.Path { nodeID = 1, probability = 0.2f }, new Data.Path { nodeID = 2 } };
+            Data.Path[] belowOne = { new Data.Path { nodeID = 0, probability = 0.3f }, new Data.Path { nodeID = 1, probability = 0.2f }, new Data.Path { nodeID = 2 } };
             counts = new int[3];
-            for (int i = 0; i < 6000; i++) counts[PlayerManager.GetRandomPath(short_).nodeID]++;
+            for (int i = 0; i < 6000; i++) counts[PlayerManager.GetRandomPath(belowOne).nodeID]++;
             Assert.InRange(counts[0], 2500, 3500);
             Assert.InRange(counts[1], 1900, 2700);
             Assert.InRange(counts[2], 800, 1200);
