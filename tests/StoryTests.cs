@@ -13,13 +13,6 @@ namespace StoryTests
 {
     public class StoryTests : EngineTest
     {
-        public StoryTests()
-        {
-            // Statics without an initializer keep their value across tests; a new run starts them so.
-            PlayerCloudFade.ShowedAlready = false;
-            SliderController.changing = false;
-        }
-
         static float Play => BaseNodePlayer.PlayTime;
 
         static AudioSource Voice(Host host) => host.Scene.single.voice.audioSource;
