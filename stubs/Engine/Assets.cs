@@ -11,13 +11,11 @@ namespace UnityEngine
         public virtual int width
         {
             get { return m_Width; }
-            set { m_Width = value; }
         }
 
         public virtual int height
         {
             get { return m_Height; }
-            set { m_Height = value; }
         }
     }
 
@@ -52,12 +50,6 @@ namespace UnityEngine
             get { return m_Rect; }
         }
 
-        /// <summary>Pivot in pixels from the rect's lower-left corner.</summary>
-        public Vector2 pivot
-        {
-            get { return m_Pivot; }
-        }
-
         /// <summary>A sprite showing rect of texture; pivot is given relative to the rect (0..1).</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
@@ -89,21 +81,6 @@ namespace UnityEngine
                 if (m_Length >= 0f) return m_Length;
                 return m_Frequency <= 0 ? 0f : (float)m_Samples / m_Frequency;
             }
-        }
-
-        public int samples
-        {
-            get { return m_Samples; }
-        }
-
-        public int channels
-        {
-            get { return m_Channels; }
-        }
-
-        public int frequency
-        {
-            get { return m_Frequency; }
         }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
@@ -145,8 +122,6 @@ namespace UnityEngine
         }
 
         public bool loop;
-        public bool playOnAwake = true;
-        public bool mute;
 
         /// <summary>Setting another clip stops playback and rewinds.</summary>
         public AudioClip clip

@@ -31,39 +31,22 @@ namespace UnityEngine.EventSystems
         public BaseEventData(EventSystem eventSystem)
         {
         }
-
-        public bool used { get; private set; }
-
-        public void Use()
-        {
-            used = true;
-        }
     }
 
     /// <summary>One pointer gesture: where it was pressed, where it is and how far it moved last.</summary>
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton
-        {
-            Left = 0,
-            Right = 1,
-            Middle = 2
-        }
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
         }
 
-        public int pointerId { get; set; } = -1;
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
-        public Vector2 scrollDelta { get; set; }
-        public InputButton button { get; set; }
+        public Vector2 scrollDelta { get; }
         public GameObject pointerPress { get; set; }
         public bool dragging { get; set; }
         public int clickCount { get; set; }
-        public bool useDragThreshold { get; set; } = true;
     }
 
     public interface IEventSystemHandler

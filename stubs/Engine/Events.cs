@@ -39,11 +39,6 @@ namespace UnityEngine.Events
         {
             m_Listeners.Clear();
         }
-
-        public int GetPersistentEventCount()
-        {
-            return 0;
-        }
     }
 
     [Serializable]

@@ -32,8 +32,7 @@ namespace UnityEngine.Networking
             InProgress,
             Success,
             ConnectionError,
-            ProtocolError,
-            DataProcessingError
+            ProtocolError
         }
 
         static readonly HttpClient s_Client = new HttpClient();
@@ -54,19 +53,9 @@ namespace UnityEngine.Networking
             return new UnityWebRequest(uri);
         }
 
-        public string url
-        {
-            get { return m_Url; }
-        }
-
         public Result result { get; private set; } = Result.InProgress;
 
         public string error { get; private set; }
-
-        public bool isDone
-        {
-            get { return m_Operation != null && m_Operation.isDone; }
-        }
 
         public DownloadHandler downloadHandler { get; set; }
 

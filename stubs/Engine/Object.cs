@@ -92,46 +92,10 @@ namespace UnityEngine
             return (T)InstantiateCopier.Copy(original, null, false, null);
         }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)InstantiateCopier.Copy(original, parent, false, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)InstantiateCopier.Copy(original, parent, worldPositionStays, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)InstantiateCopier.Copy(original, null, false, new PositionRotation(position, rotation));
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)InstantiateCopier.Copy(original, parent, false, new PositionRotation(position, rotation));
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return InstantiateCopier.Copy(original, null, false, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return InstantiateCopier.Copy(original, parent, false, null);
-        }
-
         /// <summary>Destroys the object at the end of the current frame.</summary>
         public static void Destroy(Object obj)
         {
             EngineRuntime.ScheduleDestroy(obj, 0f);
-        }
-
-        /// <summary>Destroys the object once t seconds have passed, at the end of that frame.</summary>
-        public static void Destroy(Object obj, float t)
-        {
-            EngineRuntime.ScheduleDestroy(obj, t);
         }
 
         /// <summary>Keeps a root object (or the root of a component's object) across scene loads.</summary>
@@ -166,12 +130,6 @@ namespace UnityEngine
     {
         public Vector3 position;
         public Quaternion rotation;
-
-        public PositionRotation(Vector3 position, Quaternion rotation)
-        {
-            this.position = position;
-            this.rotation = rotation;
-        }
     }
 
     /// <summary>
@@ -184,10 +142,6 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal bool m_DontDestroyOnLoad;
         internal RectTransform m_Transform;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, new Type[0])
         {
@@ -305,30 +259,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentInChildren<T>(false);
-        }
-
-        /// <summary>Searches this object and then its children, depth first.</summary>
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            if (!includeInactive && !activeInHierarchy) return default(T);
-            T own = GetComponent<T>();
-            if (own != null) return own;
-            foreach (Transform child in m_Transform.m_Children.ToArray())
-            {
-                T found = child.gameObject.GetComponentInChildren<T>(includeInactive);
-                if (found != null) return found;
-            }
-            return default(T);
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             List<T> list = new List<T>();
@@ -379,26 +309,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return m_GameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return m_GameObject.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return m_GameObject.GetComponents<T>();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return m_GameObject.GetComponentInChildren<T>(false);
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return m_GameObject.GetComponentInChildren<T>(includeInactive);
         }
 
         public T[] GetComponentsInChildren<T>()
@@ -482,36 +392,12 @@ namespace UnityEngine
             if (routine == null) return;
             if (routine.m_Owner == this) EngineRuntime.StopCoroutine(routine);
         }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            if (routine == null) return;
-            EngineRuntime.StopCoroutines(this, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            EngineRuntime.StopCoroutines(this, null);
-        }
     }
 
     /// <summary>
-    /// A data object outside any scene. CreateInstance calls its Awake and OnEnable.
+    /// A data object outside any scene.
     /// </summary>
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return (T)CreateInstance(typeof(T));
-        }
-
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
-            EngineRuntime.RegisterScriptableObject(so);
-            EngineRuntime.SendMessage(so, "Awake");
-            EngineRuntime.SendMessage(so, "OnEnable");
-            return so;
-        }
     }
 }

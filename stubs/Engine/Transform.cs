@@ -21,7 +21,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return m_Parent; }
-            set { SetParent(value, true); }
         }
 
         public int childCount
@@ -76,15 +75,8 @@ namespace UnityEngine
             return b == 0f ? 0f : a / b;
         }
 
-        public Vector3 localPosition
-        {
-            get { return m_LocalPosition; }
-            set { m_LocalPosition = value; }
-        }
-
         public Quaternion localRotation
         {
-            get { return m_LocalRotation; }
             set { m_LocalRotation = value; }
         }
 

@@ -37,13 +37,12 @@ namespace UnityEngine.UI
     /// <summary>Plain UI text.</summary>
     public class Text : MaskableGraphic
     {
-        public virtual string text { get; set; } = string.Empty;
     }
 
     /// <summary>Base of interactive UI controls (it takes pointer down and up, as the engine's does).</summary>
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
-        public bool interactable { get; set; } = true;
+        public bool interactable { get; } = true;
 
         public virtual void OnPointerDown(PointerEventData eventData)
         {
@@ -60,8 +59,6 @@ namespace UnityEngine.UI
     {
         public Sprite highlightedSprite { get; set; }
         public Sprite pressedSprite { get; set; }
-        public Sprite selectedSprite { get; set; }
-        public Sprite disabledSprite { get; set; }
     }
 
     /// <summary>Raises onClick when clicked while active, enabled and interactable.</summary>
@@ -77,7 +74,6 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick
         {
             get { return m_OnClick; }
-            set { m_OnClick = value; }
         }
 
         public SpriteState spriteState { get; set; }
@@ -99,12 +95,6 @@ namespace UnityEngine.UI
 
         float m_Value;
         SliderEvent m_OnValueChanged = new SliderEvent();
-
-        public SliderEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
 
         /// <summary>The value, kept within 0..1.</summary>
         public virtual float value
@@ -129,7 +119,6 @@ namespace UnityEngine.UI
     {
         public RectTransform content;
         public RectTransform viewport;
-        public bool horizontal = true;
         public bool vertical = true;
         public float scrollSensitivity = 1f;
 
@@ -187,12 +176,6 @@ namespace UnityEngine.UI
     /// <summary>Scales a canvas with the screen; nothing is scaled here.</summary>
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode
-        {
-            ConstantPixelSize,
-            ScaleWithScreenSize,
-            ConstantPhysicalSize
-        }
     }
 
     public abstract class LayoutGroup : UIBehaviour

@@ -11,15 +11,12 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType
     {
-        Consumable,
-        NonConsumable,
-        Subscription
+        NonConsumable = 1
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        UserCancelled,
+        UserCancelled = 1,
         DuplicateTransaction
     }
 
