@@ -44,9 +44,7 @@ public class ServiceTests : EngineTest
         T component = go.AddComponent<T>();
         foreach (var (field, value) in fields)
         {
-            FieldInfo f = null;
-            for (Type t = typeof(T); f == null; t = t.BaseType) f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            f.SetValue(component, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, value) : value);
+            SceneBuilder.Set(component, field, value);
         }
         go.SetActive(true);
         return component;
