@@ -34,7 +34,6 @@ namespace UnityEngine
     {
         Texture2D m_Texture;
         Rect m_Rect;
-        Vector2 m_Pivot;
 
         Sprite()
         {
@@ -50,13 +49,12 @@ namespace UnityEngine
             get { return m_Rect; }
         }
 
-        /// <summary>A sprite showing rect of texture; pivot is given relative to the rect (0..1).</summary>
+        /// <summary>A sprite showing rect of texture; the pivot is not kept.</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             Sprite s = new Sprite();
             s.m_Texture = texture;
             s.m_Rect = rect;
-            s.m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
             return s;
         }
     }
@@ -65,7 +63,6 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         int m_Samples;
-        int m_Channels;
         int m_Frequency;
         float m_Length = -1f;
 
@@ -88,7 +85,6 @@ namespace UnityEngine
             AudioClip clip = new AudioClip();
             clip.name = name;
             clip.m_Samples = lengthSamples;
-            clip.m_Channels = channels;
             clip.m_Frequency = frequency;
             return clip;
         }

@@ -20,7 +20,6 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, double>> s_PendingDestroy = new List<KeyValuePair<Object, double>>();
         static readonly Dictionary<string, Action> s_SceneBuilders = new Dictionary<string, Action>();
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> s_MethodCache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
-        static int s_NextOrder;
         static string s_PendingScene;
         internal static string s_ActiveScene = string.Empty;
 
@@ -33,7 +32,6 @@ namespace UnityEngine
 
         internal static void RegisterComponent(Component c)
         {
-            c.m_Order = ++s_NextOrder;
             s_Components.Add(c);
         }
 

@@ -31,7 +31,7 @@ namespace UnityEngine
             }
         }
 
-        internal static Object Copy(Object original, Transform parent, bool worldPositionStays, PositionRotation placement)
+        internal static Object Copy(Object original)
         {
             if (Object.IsNull(original))
             {
@@ -52,25 +52,6 @@ namespace UnityEngine
             foreach (KeyValuePair<Component, Component> pair in pairs)
             {
                 CopyFields(pair.Key, pair.Value, StopType(pair.Key), map, 0);
-            }
-
-            Transform t = cloneRoot.transform;
-            if ((object)parent != null)
-            {
-                Vector3 worldPos = sourceRoot.transform.position;
-                Quaternion worldRot = sourceRoot.transform.rotation;
-                t.m_Parent = parent;
-                parent.m_Children.Add(t);
-                if (worldPositionStays)
-                {
-                    t.rotation = worldRot;
-                    t.position = worldPos;
-                }
-            }
-            if (placement != null)
-            {
-                t.rotation = placement.rotation;
-                t.position = placement.position;
             }
 
             EngineRuntime.RefreshHierarchy(cloneRoot);

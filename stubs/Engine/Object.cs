@@ -89,7 +89,7 @@ namespace UnityEngine
         /// <summary>Copies an object; a game object or component copies its whole hierarchy.</summary>
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)InstantiateCopier.Copy(original, null, false, null);
+            return (T)InstantiateCopier.Copy(original);
         }
 
         /// <summary>Destroys the object at the end of the current frame.</summary>
@@ -123,13 +123,6 @@ namespace UnityEngine
                 return o;
             return null;
         }
-    }
-
-    /// <summary>Position and rotation given to Instantiate.</summary>
-    internal sealed class PositionRotation
-    {
-        public Vector3 position;
-        public Quaternion rotation;
     }
 
     /// <summary>
@@ -222,10 +215,7 @@ namespace UnityEngine
             }
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                {
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
-                }
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
@@ -294,7 +284,6 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject m_GameObject;
-        internal int m_Order;
 
         public GameObject gameObject
         {

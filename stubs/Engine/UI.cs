@@ -85,16 +85,10 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>A value from 0 to 1, set by code; a change raises onValueChanged.</summary>
+    /// <summary>A value from 0 to 1, set by code.</summary>
     public class Slider : Selectable
     {
-        [Serializable]
-        public class SliderEvent : UnityEvent<float>
-        {
-        }
-
         float m_Value;
-        SliderEvent m_OnValueChanged = new SliderEvent();
 
         /// <summary>The value, kept within 0..1.</summary>
         public virtual float value
@@ -102,10 +96,7 @@ namespace UnityEngine.UI
             get { return m_Value; }
             set
             {
-                float v = Mathf.Clamp01(value);
-                if (v == m_Value) return;
-                m_Value = v;
-                m_OnValueChanged.Invoke(v);
+                m_Value = Mathf.Clamp01(value);
             }
         }
     }
