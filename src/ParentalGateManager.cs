@@ -58,6 +58,10 @@ public class ParentalGateManager : MonoBehaviour
         }
     }
 
+    private void OnDestroy() {
+        EventManager.parentalGateEvent.RemoveListener(OnParentalGateEvent);
+    }
+
     private void OnParentalGateEvent(bool isAnswer, ParentalEventType eventType) {
         if (!isAnswer) {
             FirebaseAnalytics.LogEvent("Parental_Gate_Event", "Event_Type", eventType.ToString() + " failed");

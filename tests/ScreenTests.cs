@@ -322,6 +322,9 @@ namespace StoryTests
 
             EngineHost.Tap(river.gameObject);
             Assert.Equal("Would you like to go to this path?", Message("MultiChoice"));
+            Answer("MultiChoice", 1);
+            Assert.True(map.gameObject.activeSelf);
+            EngineHost.Tap(river.gameObject);
             Answer("MultiChoice", 0);
             Assert.False(map.gameObject.activeSelf);
             Assert.False(Settings.isPaused);
@@ -588,6 +591,21 @@ namespace StoryTests
             Assert.Equal(new[] { "True Share", "False IAP" }, results);
             Assert.False(Gate().activeSelf);
             Assert.True(fail.isPlaying);
+
+            // The menu scene loaded again: only its own gate answers, and logs the result once.
+            SceneManager.LoadScene("MainMenu");
+            EngineHost.Frame();
+            EngineHost.Frame();
+            ParentalGateManager.SetActive(true, ParentalEventType.IAP);
+            sum = GateSum().ToString();
+            System.IO.StringWriter analytics = new System.IO.StringWriter();
+            System.IO.TextWriter stderr = System.Console.Error;
+            System.Console.SetError(analytics);
+            EngineHost.Tap(GateButtons().First(b => b.Text.text != sum).gameObject);
+            System.Console.SetError(stderr);
+            Assert.Single(Regex.Matches(analytics.ToString(), "Parental_Gate_Event"));
+            Assert.False(Gate().activeSelf);
+            Assert.True(Get<AudioSource>(ParentalGateManager.instance, "failSource").isPlaying);
             Assert.Empty(EngineHost.Exceptions);
         }
 

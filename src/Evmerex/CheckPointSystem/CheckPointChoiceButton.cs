@@ -60,7 +60,7 @@ namespace Evmerex.CheckPointSystem
                     return;
                 }
                 EventManager.popUpEvent.Invoke("Would you like to go to this path?", null, PopUpType.MultiChoice, new string[] { "Yes", "No" });
-                // Added after the popup opens; the listener stays until disable clears it.
+                // Added after the popup opens; the first button press removes it.
                 EventManager.popUpButton.AddListener(OnPopUpButtonPress);
 
             }
@@ -73,6 +73,7 @@ namespace Evmerex.CheckPointSystem
 
         private void OnPopUpButtonPress(int whichButton)
         {
+            EventManager.popUpButton.RemoveListener(OnPopUpButtonPress);
             // Button 0 is "Yes"; any other answer does nothing.
             if (whichButton == 0)
             {
