@@ -39,6 +39,7 @@ public class TextLayoutReset : MonoBehaviour
         }
         // Spacing is nudged and then set back so the layout group marks itself dirty and rebuilds
         // after a font change.
+        float spacing = layout.spacing;
         layout.spacing = spacing - 1;
         layout.spacing = spacing;
     }
@@ -52,8 +53,7 @@ public class TextLayoutReset : MonoBehaviour
         {
             layout = GetComponent<VerticalLayoutGroup>();
         }
-        // Spacing follows the short screen side, e.g. 1080 * 0.045 = 48.6. This means the 20 set
-        // in OnSettingsChange overrides it until the next flip.
+        // Spacing follows the short screen side, e.g. 1080 * 0.045 = 48.6.
         layout.spacing = Mathf.Min(Screen.width, Screen.height) * 0.045f;
     }
 }

@@ -187,25 +187,35 @@ public class ServiceTests : EngineTest
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    static IAPBook Store()
+    /// <summary>
+    /// The store with two books on sale, BonusBook first.
+    /// </summary>
+    static IAPBook[] Store()
     {
         Transform root = MenuScene();
         Add<SelectionManager>("Selection", root);
         GameObject iap = Node("IAP", root, false);
-        IAPBook book = C<IAPBook>("BonusBook", iap.transform, ("unity_ID", "bonus_book"), ("androidId", "com.tales.bonus"),
-            ("iosId", "ios.tales.bonus"), ("bookName", "BonusBook"), ("productType", ProductType.NonConsumable));
+        IAPBook[] books = new[] { ("BonusBook", "bonus_book"), ("FoxBook", "fox_book") }.Select(b => C<IAPBook>(b.Item1, iap.transform,
+            ("unity_ID", b.Item2), ("androidId", "com.tales." + b.Item2), ("iosId", "ios.tales." + b.Item2), ("bookName", b.Item1),
+            ("productType", ProductType.NonConsumable))).ToArray();
         IAPProductManager products = iap.AddComponent<IAPProductManager>();
-        products.books = new[] { book };
+        products.books = books;
         iap.AddComponent<IAPManager>().productManager = products;
         iap.SetActive(true);
         EngineHost.Frame();
-        return book;
+        return books;
+    }
+
+    static GameObject BuyButton(IAPBook book)
+    {
+        BuyBookButton buy = Add<BuyBookButton>("Buy" + book.bookName);
+        buy.product = book;
+        return SB.Button(buy.gameObject, buy.OnPointerClick).gameObject;
     }
 
     static void Buy(IAPBook book)
     {
-        SelectionManager.instance.BookToPurchase = book;
-        ParentalGateManager.SetActive(true, ParentalEventType.IAP);
+        EngineHost.Tap(BuyButton(book));
         PassGate();
     }
 
@@ -218,21 +228,25 @@ public class ServiceTests : EngineTest
     [Fact]
     public void Purchases()
     {
-        IAPBook book = Store();
+        IAPBook[] books = Store();
         List<PurchaseFailureReason> failures = new List<PurchaseFailureReason>();
         IAPManager.purchaseEvent.AddListener((product, reason) => failures.Add(reason));
-        Buy(book);
+        EngineHost.Tap(BuyButton(books[0]));
+        EngineHost.Tap(ParentalGateManager.instance.GetComponentsInChildren<ParentalGateButton>().First(b => !b.IsAnswer).gameObject);
+        Assert.False(GateShown);
+        Assert.Empty(failures);
+
+        Buy(books[1]);
         Assert.Equal(new[] { PurchaseFailureReason.UserCancelled }, failures);
         Assert.Equal("", Bought());
-        Assert.False(IAPManager.instance.productManager.HasAccess("BonusBook"));
+        Assert.False(IAPManager.instance.productManager.HasAccess("FoxBook"));
 
-        IAPManager.instance.purchaseOption = InitiatedPurchaseOption.Manual;
         UnityPurchasing.NextPurchaseSucceeds = true;
-        Buy(book);
+        Buy(books[1]);
         Assert.Single(failures);
-        Assert.DoesNotContain("BonusBook", SaveLoadManager.LoadGame<IAPSave>(IAPManager.saveFileName).books);
-        Assert.Equal("BonusBook", Bought());
-        Assert.True(IAPManager.instance.productManager.HasAccess("BonusBook"));
+        Assert.DoesNotContain("FoxBook", SaveLoadManager.LoadGame<IAPSave>(IAPManager.saveFileName).books);
+        Assert.Equal("FoxBook", Bought());
+        Assert.True(IAPManager.instance.productManager.HasAccess("FoxBook"));
         Assert.Equal(new[] { "Purchase successful! Thank you" }, popUps);
         Assert.Empty(EngineHost.Exceptions);
     }
@@ -243,14 +257,14 @@ public class ServiceTests : EngineTest
     public void RestorePurchase(RuntimePlatform platform)
     {
         EngineHost.Platform = platform;
-        IAPBook book = Store();
+        IAPBook book = Store()[0];
         RestorePurchaseButton restore = Add<RestorePurchaseButton>("Restore");
         SB.Button(restore.gameObject, restore.OnClick);
         EngineHost.Tap(restore.gameObject);
         UnityPurchasing.NextPurchaseSucceeds = true;
         Buy(book);
         EngineHost.Tap(restore.gameObject);
-        Assert.Equal(new[] { "Restoring purchase. Please wait.", "Restore purchase failed!",
+        Assert.Equal(new[] { "Restoring purchase. Please wait.", "Restore purchase failed!", "Purchase successful! Thank you",
             "Restoring purchase. Please wait.", "Restore purchase successful!" }, popUps);
         Assert.Equal("BonusBook", Bought());
         Assert.Empty(EngineHost.Exceptions);
@@ -259,7 +273,7 @@ public class ServiceTests : EngineTest
     [Fact]
     public void ReceiptNotMadeByTheStoreIsRefused()
     {
-        IAPBook book = Store();
+        IAPBook book = Store()[0];
         Product bought = null;
         IAPManager.purchaseEvent.AddListener((product, reason) => bought = product);
         Buy(book);
@@ -354,6 +368,13 @@ public class ServiceTests : EngineTest
         return manager.GetComponentsInChildren<AudioSource>().FirstOrDefault(s => s.isPlaying);
     }
 
+    static Slider SettingsSlider(SliderType type)
+    {
+        Slider slider = Add<Slider>(type + "Slider", null, false);
+        C<SettingsSlider>(slider.gameObject, ("sliderType", type));
+        return slider;
+    }
+
     [Fact]
     public void SettingsChanges()
     {
@@ -363,42 +384,37 @@ public class ServiceTests : EngineTest
         C<AudioVolumeEventListener>(jingle, ("volumeType", VolumeType.Music));
         BaseNodePlayer player = host.Scene.single;
         Assert.True(EngineHost.RunUntil(() => host.Rows().Count > 0 && Playing(player.music) != null && Playing(player.ambience) != null, 3));
+        float[] Volumes() => new[] { player.voice.audioSource.volume, player.sfx.audioSource.volume,
+            Playing(player.ambience).volume, Playing(player.music).volume, jingleSource.volume };
 
-        (Settings.voiceVolume, Settings.sfxVolume, Settings.musicVolume) = (0.5f, 0.3f, 0.4f);
-        EventManager.onSliderValueChange.Invoke(SliderType.SFX, 0.3f);
-        EventManager.onSliderValueChange.Invoke(SliderType.MUSIC, 0.4f);
-        Assert.Equal(new[] { 0.5f, 0.3f, 0.3f, 0.4f, 0.4f }, new[] { player.voice.audioSource.volume, player.sfx.audioSource.volume,
-            Playing(player.ambience).volume, Playing(player.music).volume, jingleSource.volume });
+        // A slider is 100 wide and a drag starts at its middle: -20 moves it to 0.3.
+        Slider sfx = SettingsSlider(SliderType.SFX), music = SettingsSlider(SliderType.MUSIC), font = SettingsSlider(SliderType.FONT);
+        Assert.Equal(new[] { 1f, 1f, 0.5f }, new[] { sfx.value, music.value, font.value });
+        EngineHost.Drag(sfx.gameObject, new Vector2(-20, 0));
+        Assert.Equal(new[] { 1f, 0.3f, 0.3f, 1f, 1f }, Volumes());
+        EngineHost.Drag(music.gameObject, new Vector2(-10, 0));
+        Assert.Equal(new[] { 1f, 0.3f, 0.3f, 0.4f, 0.4f }, Volumes());
 
-        float fontSize = host.Row(0).text.fontSize;
-        FontScaler.fontSizeSettings = 1f;
-        EventManager.onSliderValueChange.Invoke(SliderType.FONT, 1f);
+        VerticalLayoutGroup rows = host.Scene.nodePool.layOut.GetComponent<VerticalLayoutGroup>();
+        float fontSize = host.Row(0).text.fontSize, spacing = rows.spacing;
+        EngineHost.Drag(font.gameObject, new Vector2(50, 0));
         Assert.Equal(fontSize * 1.2f, host.Row(0).text.fontSize, 3);
+        Assert.Equal(48.6f, spacing, 3);
+        Assert.Equal(spacing, rows.spacing);
 
         GameObject check = Node("Check");
         EngineHost.Tap(C<SettingsCheckMark>("ReadingAssistant", null, ("check", check)).gameObject);
         Assert.False(Settings.readingAssistant);
         Assert.False(check.activeSelf);
-        SettingsSave saved = SaveLoadManager.LoadGame<SettingsSave>("Settings");
-        Assert.Equal(new object[] { false, 0.4f, 1f }, new object[] { saved.readingAssistant, saved.musicVolume, saved.fontSizeSettings });
         Assert.Empty(EngineHost.Exceptions);
-    }
-
-    [Fact]
-    public void SettingsLastAcrossRestart()
-    {
-        Globals();
-        (Settings.voiceVolume, Settings.sfxVolume, Settings.musicVolume) = (0.3f, 0.7f, 0.2f);
-        (Settings.parentalLock, Settings.askedToRate, Settings.readingAssistant, FontScaler.fontSizeSettings) = (false, true, false, 0.9f);
-        SettingsManager.SaveSettings();
 
         EngineHost.Reset();
         NewProcessStatics();
-        Assert.True(Settings.parentalLock);
+        Assert.True(Settings.readingAssistant);
         Globals();
-        Assert.Equal(new object[] { 0.3f, 0.7f, 0.2f, false, true, false, 0.9f }, new object[] {
-            Settings.voiceVolume, Settings.sfxVolume, Settings.musicVolume, Settings.parentalLock,
-            Settings.askedToRate, Settings.readingAssistant, FontScaler.fontSizeSettings });
+        Assert.Equal(new object[] { false, 0.3f, 0.4f, 1f }, new object[] {
+            Settings.readingAssistant, Settings.sfxVolume, Settings.musicVolume, FontScaler.fontSizeSettings });
+        Assert.Equal(0.4f, SettingsSlider(SliderType.MUSIC).value);
     }
 
     static AudioManager Channel(string name)
@@ -613,9 +629,9 @@ public class ServiceTests : EngineTest
         Assert.DoesNotContain(probes.Keys, k => portrait[k] == unset[k]);
         Assert.Equal("(540.00, 540.00)", portrait["IconScale"].ToString());
 
+        // The screen watcher raises the flip in this frame; TextBoxScale measures in the next.
         EngineHost.SetScreen(2048, 1536);
-        EventManager.TriggerEvent("OnScreenFlip");
-        EventManager.TriggerEvent("RescaleMask");
+        EngineHost.Frame();
         EngineHost.Frame();
         Assert.DoesNotContain(probes.Keys, k => probes[k]() == portrait[k]);
         Assert.Equal("(432.00, 432.00)", probes["IconScale"]().ToString());

@@ -85,10 +85,24 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>A value from 0 to 1, set by code.</summary>
-    public class Slider : Selectable
+    /// <summary>
+    /// A value from 0 to 1, set by code or by a drag, which moves it to the pointer's place from
+    /// the left edge to the right; a change raises onValueChanged.
+    /// </summary>
+    public class Slider : Selectable, IDragHandler
     {
+        [Serializable]
+        public class SliderEvent : UnityEvent<float>
+        {
+        }
+
         float m_Value;
+        SliderEvent m_OnValueChanged = new SliderEvent();
+
+        public SliderEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+        }
 
         /// <summary>The value, kept within 0..1.</summary>
         public virtual float value
@@ -96,8 +110,18 @@ namespace UnityEngine.UI
             get { return m_Value; }
             set
             {
-                m_Value = Mathf.Clamp01(value);
+                float v = Mathf.Clamp01(value);
+                if (v == m_Value) return;
+                m_Value = v;
+                m_OnValueChanged.Invoke(v);
             }
+        }
+
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            Vector3[] corners = new Vector3[4];
+            ((RectTransform)transform).GetWorldCorners(corners);
+            value = (eventData.position.x - corners[0].x) / (corners[3].x - corners[0].x);
         }
     }
 
