@@ -55,10 +55,8 @@ public class PlayerTimer : MonoBehaviour
     {
         try
         {
-            // The chapter id is used as an index into the first act's chapters only; any failure
-            // leaves the total at zero, which hides the counter.
-            totaltime = PlayerManager.Book.acts[0]
-                .chapters[PlayerManager.instance.readingProgress.chapterId].totalPlayTime;
+            // Any failure leaves the total at zero, which hides the counter.
+            totaltime = PlayerManager.GetChapter(PlayerManager.instance.readingProgress.chapterId).totalPlayTime;
         }
         catch (System.Exception)
         {

@@ -108,7 +108,10 @@ namespace StoryTests
         [Fact]
         public void ChoicesAndChapterPaths()
         {
-            Host host = StartStory(ShortBook());
+            JsonNode book = ShortBook();
+            // Chapter 1's only ambience range starts after its end, so the cross-faded wind fades out.
+            Chapter(book, 1)["ambience"] = new JsonArray(new JsonObject { ["id"] = 5, ["clip"] = Clip("rain", 4), ["startTime"] = 10, ["endTime"] = 12 });
+            Host host = StartStory(book);
             List<string> voiced = new List<string>();
             Assert.True(EngineHost.RunUntil(() =>
             {
@@ -128,6 +131,20 @@ namespace StoryTests
             Assert.Equal(1, PlayerManager.instance.readingProgress.chapterId);
             Assert.True(Has(1, 1));
             Assert.False(Has(1, 2));
+            AudioSource wind = Sources(host.Scene.single.ambience).Single(s => s.clip?.name == "wind");
+            Assert.True(EngineHost.RunUntil(() => wind.volume == 0f, 3.5f));
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void NoChoiceMetKeepsPlaying()
+        {
+            JsonNode book = ShortBook();
+            foreach (int choice in new[] { 2, 3 })
+                Chapter(book, 0)["nodes"][choice]["requirement"] = Chapter(book, 0)["nodes"][4]["requirement"].DeepClone();
+            Host host = StartStory(book);
+            Assert.True(EngineHost.RunUntil(() => Play > 3f, 4));
+            Assert.Equal(2, host.Rows().Count);
             Assert.Empty(EngineHost.Exceptions);
         }
 
@@ -283,10 +300,21 @@ namespace StoryTests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        [Fact]
-        public void KeepAndResumeProgress()
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void KeepAndResumeProgress(int acts)
         {
             JsonNode book = ShortBook();
+            if (acts == 2)
+            {
+                // Chapter 1 moves to a second act; chapter ids stay unique across the book.
+                JsonNode river = Chapter(book, 1);
+                book["acts"][0]["chapters"].AsArray().RemoveAt(1);
+                book["acts"].AsArray().Add(new JsonObject { ["id"] = 1, ["chapters"] = new JsonArray(river) });
+                foreach (JsonNode path in book["acts"].AsArray().SelectMany(a => a["chapters"].AsArray()).SelectMany(c => c["nodes"].AsArray()).SelectMany(n => n["paths"].AsArray()))
+                    if ((int)path["chapterID"] == 1) path["actID"] = 1;
+            }
             Host host = StartStory(book);
             Assert.True(EngineHost.RunUntil(() => host.Rows().Count == 3, 5));
             EngineHost.Tap(Events(host, 2));
@@ -302,6 +330,7 @@ namespace StoryTests
             Assert.Single(host.Rows());
             Assert.Contains("tower.", host.Rows()[0]);
             Assert.Equal("river_line", Voice(host).clip.name);
+            Assert.Matches("^-00:0[34]$", host.Scene.timer.text);
             Assert.True(Has(1, 1));
 
             Assert.True(EngineHost.RunUntil(() => host.Rows().Count == 3, 4));
@@ -310,6 +339,11 @@ namespace StoryTests
             EngineHost.Run(0.1f);
             Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
             Assert.False(File.Exists(SavePath));
+
+            // Continuing with the save cleared starts the book anew.
+            host = StartStory(book, false);
+            EngineHost.Run(0.2f);
+            Assert.StartsWith("0 Normal: A fox", Unmarked(host.Rows().Single()));
             Assert.Empty(EngineHost.Exceptions);
         }
 

@@ -95,13 +95,11 @@ namespace Player
                 inventory.AddItem(readingProgress.inventory[i]);
             }
             
-            // Progress ids index the acts and chapters arrays directly, so they must equal array
-            // positions.
-            Act act = book.acts[readingProgress.actId];
+            // Chapter ids are unique across the book, so the chapter is looked up by id.
             int nodeId = readingProgress.nodeId;
             // The chapter must be started before jumping to the saved node, since GoToNode works
             // within the current chapter.
-            PlayChapter(act.chapters[readingProgress.chapterId]);
+            PlayChapter(chapters[readingProgress.chapterId]);
             nodePlayer.GoToNode(nodeId, GoToNodeCaller.PlayerManager);
             nodePlayer.PlayAudio();
         }
@@ -119,8 +117,13 @@ namespace Player
             else
             {
                 saveFile = SaveLoadManager.LoadGame<ReadingSaveData>("Save");
-                // Assumes a save file exists whenever a new game is not being started.
-                LoadGame(saveFile.saveSlot);
+                // With no save file (none yet, or cleared at the end of the book), a new game starts.
+                if (saveFile == null)
+                {
+                    saveFile = new ReadingSaveData();
+                    StartReading();
+                }
+                else LoadGame(saveFile.saveSlot);
             }
 
             try
@@ -251,6 +254,11 @@ namespace Player
         public static Node GetNode(int id)
         {
             return instance.nodes[id];
+        }
+
+        public static Chapter GetChapter(int id)
+        {
+            return instance.chapters[id];
         }
 
         /// <summary>

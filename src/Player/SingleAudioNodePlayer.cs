@@ -58,8 +58,8 @@ namespace Player{
 
             // Node ids in a chapter are assumed to be consecutive, starting at the first node's
             // id.
-            int startID = PlayerManager.Book.acts[0].chapters[Chapter.id].nodes[0].id;
-            int endID = startID + PlayerManager.Book.acts[0].chapters[Chapter.id].nodes.Length;
+            int startID = Chapter.nodes[0].id;
+            int endID = startID + Chapter.nodes.Length;
 
             this.NodeId = startID;
             for( int i = startID; i < endID; i++){
@@ -96,7 +96,7 @@ namespace Player{
             
             //If the choice is not drawn, we need to draw it first.
             //Just stepped in our OG Copy, we need to traverse till ID
-            int startID = PlayerManager.Book.acts[0].chapters[Chapter.id].nodes[0].id;
+            int startID = Chapter.nodes[0].id;
             for(int i = startID; i < nodeId; i++){
                 if(!activeNodes.Contains(nodeId)){
                     DrawNode(PlayerManager.GetNode(i));
@@ -374,7 +374,10 @@ namespace Player{
             }
 
             // If any path leads to a choice, only the choices whose item requirements are met
-            // become available paths, and the first becomes current.
+            // become available paths, and the first becomes current. With none met, the node
+            // stays current.
+            if(availablePath.Count == 0)
+                return;
             if(foundSpecialPath){
                 NodeId = availablePath[0].nodeID;
                 choiceIndex = 0;

@@ -372,11 +372,11 @@ namespace Player
             if (!ArrayUtility.Contains(save.unlocked, node.unlockImageId))
             {
                 save.unlocked = ArrayUtility.Add(save.unlocked, node.unlockImageId);
-                FirebaseAnalytics.LogEvent("Ending_Event", "Reached", PlayerManager.Book.acts[0].chapters[PlayerManager.instance.readingProgress.chapterId].name);
+                FirebaseAnalytics.LogEvent("Ending_Event", "Reached", PlayerManager.GetChapter(PlayerManager.instance.readingProgress.chapterId).name);
             }
             if (!Settings.askedToRate)
             {
-                if (PlayerManager.Book.acts[0].chapters[PlayerManager.instance.readingProgress.chapterId].askRating)
+                if (PlayerManager.GetChapter(PlayerManager.instance.readingProgress.chapterId).askRating)
                 {
                     EventManager.TriggerEvent("AskRating");
                 }
