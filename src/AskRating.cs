@@ -24,6 +24,7 @@ public class AskRating : MonoBehaviour
     {
         EventManager.StopListening("AskRating", OnAskRating);
         EventManager.parentalGateEvent.RemoveListener(OnParentalEvent);
+        EventManager.popUpButton.RemoveListener(OnPopUpButtonPressed);
     }
 
     private void OnAskRating() {

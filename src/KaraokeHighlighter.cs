@@ -40,12 +40,14 @@ public class KaraokeHighlighter : MonoBehaviour
         }
 
         // Terminal and choice nodes clear their highlight 3 seconds after the last word's time
-        // plus the choice offset, since play time keeps running while waiting for input.
+        // plus the choice offset, since play time keeps running while waiting for input. A
+        // choice's word times are taken relative to its appear time, as below.
         if(this.node.nodeType == NodeType.EndOfBook ||
         this.node.nodeType == NodeType.EndOfChapter ||
         this.node.nodeType == NodeType.Choice){
             if(node.words.Length > 0)
-                if(PlayTime > (node.words[node.words.Length-1].time + 3 + BaseNodePlayer.ChoiceAppearTime)){
+                if(PlayTime > (node.words[node.words.Length-1].time + 3 + BaseNodePlayer.ChoiceAppearTime
+                    - (this.node.nodeType == NodeType.Choice ? this.node.appearTime : 0))){
                     Reset();
                     return;
                 }

@@ -16,6 +16,7 @@ namespace Audio
 
         private float pausedTime;
         private bool isLoop;
+        private bool isPaused;
         [HideInInspector]public AudioSource audioSource;
         private Coroutine pauseRoutine, resumeRoutine, matrixRoutine, fadeInRoutine, fadeOutRoutine;
         private void Awake() {
@@ -48,8 +49,8 @@ namespace Audio
         }
 
         void Update() {
-            //if the audio is still playing, do nothing
-            if (audioSource.isPlaying) return;
+            //if the audio is still playing or paused, do nothing
+            if (audioSource.isPlaying || isPaused) return;
             //if a silence is pending and the game is not paused, count it down and return
             if (pausedTime > 0 && !Settings.isPaused) {
                 pausedTime -= Time.deltaTime;
@@ -173,9 +174,11 @@ namespace Audio
         IEnumerator DelayPause(float time) {
             yield return new WaitForSeconds(time);
             audioSource.Pause();
+            isPaused = true;
         }
         IEnumerator DelayResume(float time) {
             yield return new WaitForSeconds(time);
+            isPaused = false;
             if (audioSource.clip != null)
                 audioSource.UnPause();
         }
@@ -203,21 +206,22 @@ namespace Audio
         }
 
         public void FadeOut(float howLong, bool stopUponComplete) {
+            StopFade();
             if (howLong == 0) {
                 audioSource.volume = 0;
+                if (stopUponComplete)
+                    Stop();
                 return;
             }
 
-            StopFade();
-            
             fadeOutRoutine = StartCoroutine(fadeOut(howLong, stopUponComplete));
         }
         public void FadeIn(float howLong) {
+            StopFade();
             if (howLong == 0) {
                 audioSource.volume = Settings.GetVolume(volumeType);
                 return;
             }
-            StopFade();
             fadeInRoutine = StartCoroutine(fadeIn(howLong));
         }
 

@@ -28,6 +28,7 @@ namespace Audio
         Coroutine fadeInRoutine = null;
         Coroutine matrixRoutine = null;
         bool isCrossFading = false;
+        bool isFadingOut = false;
 
         private void Awake()
         {
@@ -136,8 +137,9 @@ namespace Audio
                 }
                 if (audioDic.ContainsKey(audioDataId) == false)
                 {
-                    // With no entry for the chosen id, the music fades out over 3 seconds.
-                    FadeOut(3f);
+                    // With no entry for the chosen id, the music fades out over 3 seconds, started
+                    // once rather than every frame.
+                    if (!isFadingOut) FadeOut(3f);
                 }
                 else
                 {
@@ -149,6 +151,7 @@ namespace Audio
 
         void ChangeClip()
         {
+            isFadingOut = false;
             sources[sourceIndex].loop = audioDic[audioDataId].isLoop;
             if (sources[sourceIndex].clip != null)
             {
@@ -274,6 +277,7 @@ namespace Audio
             if (fadeOutRoutine != null) StopCoroutine(fadeOutRoutine);
             if (fadeInRoutine != null) StopCoroutine(fadeInRoutine);
             // With howLong 0, the loop never runs and the volume is set at once.
+            isFadingOut = false;
             fadeTime = howLong;
             fadeInRoutine = StartCoroutine(FadeIn());
         }
@@ -289,6 +293,7 @@ namespace Audio
             if (fadeOutRoutine != null) StopCoroutine(fadeOutRoutine);
             if (fadeInRoutine != null) StopCoroutine(fadeInRoutine);
             fadeTime = howLong;
+            isFadingOut = true;
             fadeOutRoutine = StartCoroutine(FadeOut());
         }
 

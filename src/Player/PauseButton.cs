@@ -12,8 +12,8 @@ namespace Player
     }
 
     /// <summary>
-    /// A click flips Settings.isPaused at once, but pauseEvent is raised only after matrixTime
-    /// seconds.
+    /// A click flips Settings.isPaused and the image at once, but pauseEvent is raised only after
+    /// matrixTime seconds.
     /// </summary>
     public class PauseButton : MonoBehaviour, IPointerClickHandler, IPointerDownHandler,
         IPointerUpHandler
@@ -42,6 +42,7 @@ namespace Player
         public void OnPointerClick(PointerEventData eventData)
         {
             Settings.isPaused = !Settings.isPaused;
+            image.sprite = Settings.isPaused ? playImage : pauseImage;
 
             // A second click during the delay restarts it, so a burst of clicks raises only one
             // pauseEvent.
@@ -82,18 +83,17 @@ namespace Player
         }
 
         /// <summary>
-        /// Release shows the other state's image, since the click flips isPaused. Any sprite other
-        /// than pauseImagePressed ends as pauseImage.
+        /// Release shows the unpressed image again; a click then shows the other state's image.
         /// </summary>
         public void OnPointerUp(PointerEventData eventData)
         {
             if (image.sprite == pauseImagePressed)
             {
-                image.sprite = playImage;
+                image.sprite = pauseImage;
             }
             else
             {
-                image.sprite = pauseImage;
+                image.sprite = playImage;
             }
         }
     }
