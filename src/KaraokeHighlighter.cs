@@ -89,11 +89,11 @@ public class KaraokeHighlighter : MonoBehaviour
         if(curWordIndex != wordIndex && this.node.words.Length > 0){
             curWordIndex = wordIndex;
             if(highlightPreviousWordsAsWell){
-                int[] tmp = new int[wordIndex+1];
-                for(int i = 0; i < tmp.Length; i++){
-                    tmp[i] = i;
+                int[] wordIndices = new int[wordIndex+1];
+                for(int i = 0; i < wordIndices.Length; i++){
+                    wordIndices[i] = i;
                 }
-                element.HighlightWord(tmp);
+                element.HighlightWord(wordIndices);
             }else{
                 element.HighlightWord(new int[]{wordIndex});
             }

@@ -146,8 +146,8 @@ namespace Audio
                     time += clip.length;
                 }
                 else if (obj is float) {
-                    float clip = (float)obj;
-                    time += clip;
+                    float silence = (float)obj;
+                    time += silence;
                 }
             }
             return time;

@@ -38,33 +38,33 @@ namespace Data{
         /// </summary>
         public void AddItem(ItemSlot itemSlot){
             Debug.Log("Adding item: " + itemSlot.item.itemName + " " + itemSlot.howMany);
-            ItemSlot tmp = new ItemSlot();
-            if(inventory.TryGetValue(itemSlot.item.id, out tmp)){
-                tmp.howMany += itemSlot.howMany;
-                inventory[itemSlot.item.id] = tmp;
+            ItemSlot slot;
+            if(inventory.TryGetValue(itemSlot.item.id, out slot)){
+                slot.howMany += itemSlot.howMany;
+                inventory[itemSlot.item.id] = slot;
             }else{
                 inventory.Add(itemSlot.item.id, itemSlot);
             }
         }
         
         public string GetString(){
-            string x = string.Empty;
+            string text = string.Empty;
             foreach(var element in inventory){
-                x += "Item: " + element.Value.item.itemName + " How many: " + element.Value.howMany +" ID: " + element.Key + "\n";
+                text += "Item: " + element.Value.item.itemName + " How many: " + element.Value.howMany +" ID: " + element.Key + "\n";
             }
-            return x;
+            return text;
         }
 
         //Check if player has requirement
         public bool CheckRequirement(ItemRequirement req){
             bool canProceed = true;
-            ItemSlot tmp = new ItemSlot();
+            ItemSlot slot;
             //Go through every required item
             for(int i = 0; i < req.reqItems.Length; i++){
                 //player has inventory.
-                if(inventory.TryGetValue(req.reqItems[i].item.id, out tmp)){
+                if(inventory.TryGetValue(req.reqItems[i].item.id, out slot)){
                     //Check howMany
-                    if(tmp.howMany < req.reqItems[i].howMany){
+                    if(slot.howMany < req.reqItems[i].howMany){
                         canProceed = false;
                         break;
                     }

@@ -100,15 +100,15 @@ namespace Player
                 else
                 {
                     // Element is bigger than screen, scroll it up for readability.
-                    float a = Mathf.Abs(TargetElement.CurPos());
-                    float b = TargetElement.elementTransform.sizeDelta.y * 0.5f;
+                    float elementPosition = Mathf.Abs(TargetElement.CurPos());
+                    float halfHeight = TargetElement.elementTransform.sizeDelta.y * 0.5f;
                     // Offset of the element's top edge: its position magnitude minus half its
                     // height.
-                    float campledA = a - b;
-                    float c = layOut.sizeDelta.y - scrollRectLength;
+                    float topOffset = elementPosition - halfHeight;
+                    float scrollableHeight = layOut.sizeDelta.y - scrollRectLength;
                     // Maps that top offset onto the scrollable range, with 1 as the top; e.g. top
                     // at 500 in a 3000 layout with a 1000 window gives 1 - 500/2000 = 0.75.
-                    float normalizedPosition = 1 - campledA / c;
+                    float normalizedPosition = 1 - topOffset / scrollableHeight;
 
                     scrollRect.verticalNormalizedPosition = Mathf.Lerp(scrollRect.verticalNormalizedPosition, normalizedPosition, Time.deltaTime * SCROLL_SPEED);
                 }
@@ -140,10 +140,10 @@ namespace Player
                 // Need to initialize more elements
                 for (int i = 0; i < POOL_SIZE; i++)
                 {
-                    GameObject tmpE = GameObject.Instantiate(elementPrefab.gameObject);
-                    tmpE.transform.localScale = new Vector3(1f, 1f, 1f);
-                    tmpE.SetActive(false);
-                    tmpE.transform.SetParent(layOut);
+                    GameObject newElement = GameObject.Instantiate(elementPrefab.gameObject);
+                    newElement.transform.localScale = new Vector3(1f, 1f, 1f);
+                    newElement.SetActive(false);
+                    newElement.transform.SetParent(layOut);
                 }
                 // Rebuilt from the layout's children, inactive ones included, so the array order
                 // follows sibling order.
