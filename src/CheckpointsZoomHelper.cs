@@ -39,7 +39,7 @@ public class CheckpointsZoomHelper : MonoBehaviour, IBeginDragHandler, IDragHand
 
         Vector2 pos = Input.mousePosition;
         pos -= (Vector2)offset;
-        transform.position = (Vector3) FixPosition(pos);
+        transform.position = FixPosition(pos);
     }
 
     private Vector2 FixPosition(Vector2 curPos)

@@ -24,8 +24,7 @@ public class ListScale : Scaler
     {
         if (rect == null)
             rect = GetComponent<RectTransform>();
-        float w = 0;
-        w = Mathf.Min(Screen.width, Screen.height, PCWidth);
+        float w = Mathf.Min(Screen.width, Screen.height, PCWidth);
         float ratio = 0;
         float height = 0;
         float spacing = 0;

@@ -13,11 +13,9 @@ public class MaskScale : Scaler
     {
         float scale = Mathf.Min(Screen.width, Screen.height, PCWidth) * scalePercentage;
 
-        float aspect = 0;
-
         // The 100x100 reference makes aspect 1, so the top inset equals scale: 1080 × 0.155 =
         // 167.4.
-        aspect = referenceOverlaySize.y / referenceOverlaySize.x;
+        float aspect = referenceOverlaySize.y / referenceOverlaySize.x;
 
         float bot = scale * aspect;
 

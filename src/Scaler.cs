@@ -6,8 +6,8 @@ using UnityEngine.Events;
 /// </summary>
 public class Scaler : MonoBehaviour
 {
-    private const float PHONE_RATIO = 1.7777778f; // 16:9
-    private const float IPAD_RATIO = 1.3333334f;
+    private const float PHONE_RATIO = 16f / 9f;
+    private const float IPAD_RATIO = 4f / 3f;
 
     public static float PCWidth
     {

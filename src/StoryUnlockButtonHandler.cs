@@ -52,8 +52,8 @@ public class StoryUnlockButtonHandler : ButtonPressColorChanger
         buttonImage.color = locked ? lockedColor : unlockedColor;
         iconImage.color = locked ? lockedColor : unlockedColor;
         if (locked) {
-            normColor = new Color(normColor.r, normColor.g, normColor.b, 0.47843137f);
-            pressedColor = new Color(pressedColor.r, pressedColor.g, pressedColor.b, 0.47843137f);
+            normColor = new Color(normColor.r, normColor.g, normColor.b, lockedColor.a);
+            pressedColor = new Color(pressedColor.r, pressedColor.g, pressedColor.b, lockedColor.a);
         }
         else {
             normColor = new Color(normColor.r, normColor.g, normColor.b, 1f);

@@ -364,9 +364,7 @@ namespace Player{
                 Node thisNode = PlayerManager.GetNode(thisId);
                 if(thisNode.nodeType == NodeType.Choice){
                     foundSpecialPath = true;
-                    bool check = false;
-                    check = PlayerManager.CheckRequirement(thisNode.requirement);
-                    if(check)
+                    if(PlayerManager.CheckRequirement(thisNode.requirement))
                         availablePath.Add(paths[i]);
                 }else{
                     availablePath.Add(paths[i]);

@@ -46,8 +46,8 @@ namespace Player
 
         float defaultFontSize = 25;
 
-        float minFontSettings = (float)(4f / 5f);
-        float maxFontSettings = (float)(6f / 5f);
+        float minFontSettings = 4f / 5f;
+        float maxFontSettings = 6f / 5f;
 
         [SerializeField]
         Color highlightedColor = Color.green;
@@ -218,7 +218,7 @@ namespace Player
 
             // preferredHeight is only valid after the font, width and text have been assigned
             // above, so this line has to stay after them.
-            text.rectTransform.sizeDelta = new Vector2(text.rectTransform.sizeDelta.x, Mathf.Max(new float[] { text.preferredHeight }));
+            text.rectTransform.sizeDelta = new Vector2(text.rectTransform.sizeDelta.x, text.preferredHeight);
             float fittedHeight = text.preferredHeight + toAccount;
 
             //Fit text in box
@@ -283,9 +283,7 @@ namespace Player
             // Position sprite to text box
             spriteTransform.anchorMax = textBox.anchorMax;
             spriteTransform.anchorMin = textBox.anchorMin;
-            // The assignment inside the conditional also writes textBox.pivot to the sprite pivot
-            // in the non-Middle case, and the result is the same.
-            spriteTransform.pivot = node.location == CharacterLocation.Middle ? new Vector2(0.5f, 0.5f) : spriteTransform.pivot = textBox.pivot;
+            spriteTransform.pivot = node.location == CharacterLocation.Middle ? new Vector2(0.5f, 0.5f) : textBox.pivot;
 
 
 

@@ -76,7 +76,6 @@ namespace Evmerex.Share
 
             if(image != null)
             {
-                Texture2D texture = image.texture;
                 _shareSheet.AttachImage(image.texture);
             }
            

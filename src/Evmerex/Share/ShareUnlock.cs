@@ -67,10 +67,6 @@ namespace Evmerex.Share
 
         public void OnClick()
         {
-            string _url = string.Empty;
-
-            _url = googleUrl;
-
             switch (platform)
             {
                 case SharePlatform.Facebook:
