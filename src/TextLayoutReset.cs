@@ -5,7 +5,6 @@ public class TextLayoutReset : MonoBehaviour
 {
     VerticalLayoutGroup layout;
 
-    float spacing = 20.0f;
     float defaultSize = 20;
 
     /// <summary>
